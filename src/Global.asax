@@ -1,0 +1,1 @@
+<%@ Application Codebehind="Global.asax.cs" Inherits="Vech_API.WebApiApplication" Language="C#" %>
