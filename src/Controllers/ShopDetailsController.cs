@@ -13,12 +13,55 @@ namespace Vech_API.Controllers
     {
         private readonly ApplicationDbContext _context;
         private readonly IShopDetailsService _shopDetailsService;
+        private readonly IShopService _shopService;
 
         public ShopDetailsController()
         {
             _context = new ApplicationDbContext();
             IShopDetailsRepository shopDetailsRepository = new ShopDetailsRepository(_context);
             _shopDetailsService = new ShopDetailsService(shopDetailsRepository);
+            IShopRepository shopRepository = new ShopRepository(_context);
+            _shopService = new ShopService(shopRepository);
+        }
+
+        [HttpGet]
+        [Route("")]
+        public IHttpActionResult Get()
+        {
+            try
+            {
+                var shop = _shopService.GetShopDetails();
+                if (shop == null)
+                {
+                    return Content(HttpStatusCode.NotFound, ApiResponse.Fail("Shop details not found."));
+                }
+
+                return Ok(shop);
+            }
+            catch (Exception)
+            {
+                return Content(HttpStatusCode.InternalServerError, ApiResponse.Fail("Unable to load shop details."));
+            }
+        }
+
+        [HttpPost]
+        [Route("")]
+        public IHttpActionResult Post([FromBody] ShopDetails model)
+        {
+            try
+            {
+                string message;
+                if (!_shopService.SaveShopDetails(model, out message))
+                {
+                    return Content(HttpStatusCode.BadRequest, ApiResponse.Fail(message));
+                }
+
+                return Ok(ApiResponse.SuccessResponse(message));
+            }
+            catch (Exception)
+            {
+                return Content(HttpStatusCode.InternalServerError, ApiResponse.Fail("Unable to save shop details."));
+            }
         }
 
         [HttpPut]
