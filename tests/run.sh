@@ -43,7 +43,9 @@ check "Swagger document" '"2.0"' "$(curl -s $base/swagger/docs/v1 | sed -n 's/.*
 json=(-s -o /dev/null -w '%{http_code}' -H 'Content-Type: application/json')
 check "POST api/shopdetails" 200 "$(curl "${json[@]}" -d '{"shopName":"Smoke Motors","loginId":"smoke","password":"smoke"}' $base/api/shopdetails)"
 check "POST api/home/login" 200 "$(curl "${json[@]}" -d '{"loginId":"smoke","password":"smoke"}' $base/api/home/login)"
-check "GET api/customer" 200 "$(curl -s -o /dev/null -w '%{http_code}' $base/api/customer)"
+card='{"jobDateTime":"2026-12-14T10:00:00","customerName":"Smoke","mobileNumber":"1","regNo":"SMOKE1","lineItems":[{"description":"Check","quantity":1,"rate":10}]}'
+id=$(curl -s -H 'Content-Type: application/json' -d "$card" $base/api/JobCard | sed -n 's/.*"jobCardId":\([0-9]*\).*/\1/p')
+check "POST api/JobCard, then its invoice PDF" "%PDF" "$(curl -s $base/api/JobCard/${id:-0}/DownloadInvoicePdf | head -c 4)"
 
 kill "$server_pid" 2>/dev/null
 wait "$server_pid" 2>/dev/null

@@ -174,6 +174,38 @@ namespace Vech_API.Controllers
         }
 
         [HttpGet]
+        [Route("api/Mobile/Search")]
+        public IHttpActionResult SearchMobile(string term = "")
+        {
+            try
+            {
+                return Ok(_jobCardService.GetMobileNumberSuggestions(term));
+            }
+            catch
+            {
+                return Content(
+                    HttpStatusCode.InternalServerError,
+                    ApiResponse.Fail("Unable to search mobile details."));
+            }
+        }
+
+        [HttpGet]
+        [Route("api/JobCard/Search")]
+        public IHttpActionResult Search(string mobileNumber = "", string vehicleNumber = "")
+        {
+            try
+            {
+                return Ok(_jobCardService.SearchJobCards(mobileNumber, vehicleNumber));
+            }
+            catch
+            {
+                return Content(
+                    HttpStatusCode.InternalServerError,
+                    ApiResponse.Fail("Unable to search job cards."));
+            }
+        }
+
+        [HttpGet]
         [Route("api/JobCard/{id}/DownloadJobCardPdf")]
         public HttpResponseMessage DownloadJobCardPdf(int id)
         {

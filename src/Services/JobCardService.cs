@@ -180,6 +180,7 @@ namespace Vech_API.Services
                 _jobCardRepository.Save();
 
                 model.JobCardId = entity.JobCardId;
+                model.JobCardNo = entity.JobCardNo;
 
                 SaveLineItems(entity.JobCardId, validItems);
                 SaveReusableMasters(model, validItems);
@@ -201,6 +202,7 @@ namespace Vech_API.Services
             // Passing the loaded entity updates it in place and keeps its existing job card
             // number.
             ToEntity(model, existingJobCard);
+            model.JobCardNo = existingJobCard.JobCardNo;
             existingJobCard.ModifiedBy = (currentUserName ?? string.Empty).Trim();
             existingJobCard.ModifiedByRole = (currentUserRole ?? string.Empty).Trim();
             existingJobCard.UpdatedDate = DateTime.Now;

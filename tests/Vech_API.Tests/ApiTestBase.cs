@@ -51,7 +51,7 @@ namespace Vech_API.Tests
         protected async Task<JToken> Call(HttpMethod method, string url, object body, HttpStatusCode expected)
         {
             var response = await Send(method, url, body);
-            string text = await response.Content.ReadAsStringAsync();
+            string text = response.Content == null ? null : await response.Content.ReadAsStringAsync();
             Assert.True(expected == response.StatusCode, method + " " + url + ": " + response.StatusCode + " " + text);
             return string.IsNullOrEmpty(text) ? null : JToken.Parse(text);
         }
