@@ -29,7 +29,8 @@ check() { # name, expected, actual
 }
 
 base=http://127.0.0.1:8080
-./start.sh > .run-start.log 2>&1 &
+mkdir -p .run
+./start.sh > .run/start.log 2>&1 &
 server_pid=$!
 for _ in $(seq 120); do
     [ "$(curl -s -o /dev/null -w '%{http_code}' $base/swagger/ui/index)" = 200 ] && break

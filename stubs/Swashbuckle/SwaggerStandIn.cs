@@ -154,7 +154,7 @@ namespace Swashbuckle.Application
             var parameters = new JArray();
             foreach (var parameter in operation.Description.ParameterDescriptions)
             {
-                var type = parameter.ParameterDescriptor == null ? typeof(string) : parameter.ParameterDescriptor.ParameterType;
+                var type = parameter.ParameterDescriptor.ParameterType;
                 var item = new JObject { ["name"] = parameter.Name };
                 if (parameter.Source == ApiParameterSource.FromBody)
                 {
