@@ -11,13 +11,15 @@ namespace Vech_API.Controllers
 {
     public class FollowUpController : ApiController
     {
+        private readonly ApplicationDbContext _context;
         private readonly IFollowUpService _followUpService;
 
         public FollowUpController()
         {
+            _context = new ApplicationDbContext();
             IFollowUpService followUpService =
                 new FollowUpService(
-                    new FollowUpRepository(new ApplicationDbContext()));
+                    new FollowUpRepository(_context));
 
             _followUpService = followUpService;
         }
@@ -84,6 +86,16 @@ namespace Vech_API.Controllers
             }
 
             return Ok(viewModel.Results);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && _context != null)
+            {
+                _context.Dispose();
+            }
+
+            base.Dispose(disposing);
         }
     }
 }

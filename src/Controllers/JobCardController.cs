@@ -259,5 +259,15 @@ namespace Vech_API.Controllers
 
             return response;
         }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && _context != null)
+            {
+                _context.Dispose();
+            }
+
+            base.Dispose(disposing);
+        }
     }
 }

@@ -107,11 +107,22 @@ namespace Vech_API.Controllers
                 ? new List<JobCardLineItem>()
                 : jobCard.LineItems.Where(x => x.RowStatus == 1).ToList();
 
+            int rows = 0;
             foreach (JobCardLineItem item in lineItems)
             {
                 if (y < 145)
                 {
-                    break;
+                    pdf.Line(Left, y + 8, Right, y + 8);
+                    foreach (double x in new double[] { Left, 320, 370, 455, Right })
+                    {
+                        pdf.Line(x, y + 8, x, y + 8 + 22 * (rows + 1));
+                    }
+
+                    pdf.NewPage();
+                    y = 795;
+                    DrawInvoiceTableHeader(pdf, y);
+                    y -= 22;
+                    rows = 0;
                 }
 
                 pdf.Line(Left, y + 8, Right, y + 8);
@@ -120,14 +131,15 @@ namespace Vech_API.Controllers
                 pdf.RightText(FormatMoney(item.Rate), 450, y, 10, false);
                 pdf.RightText(FormatMoney(item.Amount), 534, y, 10, false);
                 y -= 22;
+                rows++;
             }
 
             pdf.Line(Left, y + 8, Right, y + 8);
-            pdf.Line(Left, y + 8, Left, y + 8 + 22 * (lineItems.Count() + 1));
-            pdf.Line(320, y + 8, 320, y + 8 + 22 * (lineItems.Count() + 1));
-            pdf.Line(370, y + 8, 370, y + 8 + 22 * (lineItems.Count() + 1));
-            pdf.Line(455, y + 8, 455, y + 8 + 22 * (lineItems.Count() + 1));
-            pdf.Line(Right, y + 8, Right, y + 8 + 22 * (lineItems.Count() + 1));
+            pdf.Line(Left, y + 8, Left, y + 8 + 22 * (rows + 1));
+            pdf.Line(320, y + 8, 320, y + 8 + 22 * (rows + 1));
+            pdf.Line(370, y + 8, 370, y + 8 + 22 * (rows + 1));
+            pdf.Line(455, y + 8, 455, y + 8 + 22 * (rows + 1));
+            pdf.Line(Right, y + 8, Right, y + 8 + 22 * (rows + 1));
             y -= 8;
 
             DrawAmountRow(pdf, ref y, "Total Amount", jobCard.TotalAmount);
@@ -226,7 +238,9 @@ namespace Vech_API.Controllers
     {
         private const double PageWidth = 595;
         private const double PageHeight = 842;
-        private readonly StringBuilder _content = new StringBuilder();
+        private static readonly Encoding PdfEncoding = Encoding.GetEncoding(1252);
+        private readonly List<StringBuilder> _pages = new List<StringBuilder>();
+        private StringBuilder _content = new StringBuilder();
 
         public void Text(string text, double x, double y, int size, bool bold)
         {
@@ -251,6 +265,12 @@ namespace Vech_API.Controllers
         public void RightText(string text, double right, double y, int size, bool bold)
         {
             Text(text, right - ApproxWidth(text, size), y, size, bold);
+        }
+
+        public void NewPage()
+        {
+            _pages.Add(_content);
+            _content = new StringBuilder();
         }
 
         public void Line(double x1, double y1, double x2, double y2)
@@ -308,33 +328,40 @@ namespace Vech_API.Controllers
 
         public byte[] ToPdf()
         {
-            string stream = _content.ToString();
+            List<StringBuilder> pages = new List<StringBuilder>(_pages) { _content };
+            string stream = pages[0].ToString();
             List<string> objects = new List<string>();
             objects.Add("1 0 obj << /Type /Catalog /Pages 2 0 R >> endobj\n");
-            objects.Add("2 0 obj << /Type /Pages /Kids [3 0 R] /Count 1 >> endobj\n");
+            objects.Add("2 0 obj << /Type /Pages /Kids [3 0 R" + string.Concat(Enumerable.Range(1, pages.Count - 1).Select(i => " " + (5 + 2 * i) + " 0 R")) + "] /Count " + pages.Count + " >> endobj\n");
             objects.Add("3 0 obj << /Type /Page /Parent 2 0 R /MediaBox [0 0 " + Number(PageWidth) + " " + Number(PageHeight) + "] /Resources << /Font << /F1 4 0 R /F2 5 0 R >> >> /Contents 6 0 R >> endobj\n");
-            objects.Add("4 0 obj << /Type /Font /Subtype /Type1 /BaseFont /Helvetica >> endobj\n");
-            objects.Add("5 0 obj << /Type /Font /Subtype /Type1 /BaseFont /Helvetica-Bold >> endobj\n");
-            objects.Add("6 0 obj << /Length " + Encoding.ASCII.GetByteCount(stream).ToString() + " >> stream\n" + stream + "\nendstream endobj\n");
+            objects.Add("4 0 obj << /Type /Font /Subtype /Type1 /BaseFont /Helvetica /Encoding /WinAnsiEncoding >> endobj\n");
+            objects.Add("5 0 obj << /Type /Font /Subtype /Type1 /BaseFont /Helvetica-Bold /Encoding /WinAnsiEncoding >> endobj\n");
+            objects.Add("6 0 obj << /Length " + PdfEncoding.GetByteCount(stream).ToString() + " >> stream\n" + stream + "\nendstream endobj\n");
+            for (int i = 1; i < pages.Count; i++)
+            {
+                string pageStream = pages[i].ToString();
+                objects.Add((5 + 2 * i) + " 0 obj << /Type /Page /Parent 2 0 R /MediaBox [0 0 " + Number(PageWidth) + " " + Number(PageHeight) + "] /Resources << /Font << /F1 4 0 R /F2 5 0 R >> >> /Contents " + (6 + 2 * i) + " 0 R >> endobj\n");
+                objects.Add((6 + 2 * i) + " 0 obj << /Length " + PdfEncoding.GetByteCount(pageStream).ToString() + " >> stream\n" + pageStream + "\nendstream endobj\n");
+            }
 
             StringBuilder pdf = new StringBuilder();
             pdf.Append("%PDF-1.4\n");
             List<int> offsets = new List<int>();
             foreach (string obj in objects)
             {
-                offsets.Add(Encoding.ASCII.GetByteCount(pdf.ToString()));
+                offsets.Add(PdfEncoding.GetByteCount(pdf.ToString()));
                 pdf.Append(obj);
             }
 
-            int xref = Encoding.ASCII.GetByteCount(pdf.ToString());
-            pdf.Append("xref\n0 7\n0000000000 65535 f \n");
+            int xref = PdfEncoding.GetByteCount(pdf.ToString());
+            pdf.Append("xref\n0 " + (objects.Count + 1) + "\n0000000000 65535 f \n");
             foreach (int offset in offsets)
             {
                 pdf.Append(offset.ToString("0000000000")).Append(" 00000 n \n");
             }
-            pdf.Append("trailer << /Size 7 /Root 1 0 R >>\nstartxref\n")
+            pdf.Append("trailer << /Size " + (objects.Count + 1) + " /Root 1 0 R >>\nstartxref\n")
                 .Append(xref).Append("\n%%EOF");
-            return Encoding.ASCII.GetBytes(pdf.ToString());
+            return PdfEncoding.GetBytes(pdf.ToString());
         }
 
         private static string Escape(string value)

@@ -10,11 +10,13 @@ namespace Vech_API.Controllers
 {
     public class ReportsController : ApiController
     {
+        private readonly ApplicationDbContext _context;
         private readonly IJobCardService _jobCardService;
 
         public ReportsController()
         {
             ApplicationDbContext context = new ApplicationDbContext();
+            _context = context;
             _jobCardService = new JobCardService(
                 new JobCardRepository(context),
                 new CustomerService(new CustomerRepository(context)),
@@ -72,6 +74,16 @@ namespace Vech_API.Controllers
             {
                 return Content(HttpStatusCode.InternalServerError, ApiResponse.Fail("Unable to load job card details."));
             }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && _context != null)
+            {
+                _context.Dispose();
+            }
+
+            base.Dispose(disposing);
         }
     }
 }

@@ -207,5 +207,15 @@ namespace Vech_API.Controllers
                     ApiResponse.Fail("Unable to delete service type." +ex.Message));
             }
         }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && _context != null)
+            {
+                _context.Dispose();
+            }
+
+            base.Dispose(disposing);
+        }
     }
 }

@@ -1,6 +1,7 @@
 using System.Linq;
 using Vech_API.Data;
 using Vech_API.Models;
+using Vech_API.Services;
 
 namespace Vech_API.Repositories
 {
@@ -22,10 +23,11 @@ namespace Vech_API.Repositories
         public ShopDetails GetByLogin(string loginId, string password)
         {
             return _context.ShopDetails
-                .FirstOrDefault(x =>
+                .Where(x =>
                     x.LoginId == loginId &&
-                    x.Password == password &&
-                    x.RowStatus == 1);
+                    x.RowStatus == 1)
+                .AsEnumerable()
+                .FirstOrDefault(x => PasswordHasher.Verify(password, x.Password));
         }
 
         public void Insert(ShopDetails shop)

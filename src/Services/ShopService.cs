@@ -52,6 +52,7 @@ namespace Vech_API.Services
                 return false;
             }
 
+            model.Password = PasswordHasher.Hash(model.Password);
             var existing = _shopRepository.GetActiveShop();
 
             if (existing == null)

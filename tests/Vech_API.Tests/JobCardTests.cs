@@ -125,6 +125,19 @@ namespace Vech_API.Tests
         }
 
         [Fact]
+        public async Task InvoiceCarriesEveryLineItemOntoFurtherPages()
+        {
+            var card = Card();
+            card["LineItems"] = JArray.FromObject(Enumerable.Range(1, 40).Select(i => new { Description = "Part " + i, Quantity = 1m, Rate = 10m }));
+            int id = await Add(card);
+
+            var response = await Client.GetAsync("api/JobCard/" + id + "/DownloadInvoicePdf");
+            string pdf = Encoding.ASCII.GetString(await response.Content.ReadAsByteArrayAsync());
+            Assert.Contains("/Count 2", pdf);
+            Assert.All(Enumerable.Range(1, 40), i => Assert.Contains("(Part " + i + ")", pdf));
+        }
+
+        [Fact]
         public async Task VehicleSuggestionsOfferEachVehicleOnce()
         {
             await Add(Card(regNo: "ka01ab1234"));

@@ -18,6 +18,7 @@ namespace Vech_API.Tests
             await Get("api/shopdetails", HttpStatusCode.NotFound);
             var saved = await Call(HttpMethod.Post, "api/shopdetails", Shop("Speed Motors"), HttpStatusCode.OK);
             Assert.Equal("Shop details saved successfully.", (string)saved["message"]);
+            Assert.NotEqual("secret", (string)Execute("SELECT Password FROM ShopDetails"));
 
             var login = await Call(HttpMethod.Post, "api/home/login", new { LoginId = " owner ", Password = "secret" }, HttpStatusCode.OK);
             Assert.Equal("Speed Motors", (string)login["data"]["shopName"]);
@@ -73,9 +74,11 @@ namespace Vech_API.Tests
             await Call(HttpMethod.Post, "api/shopdetails", Shop("Speed Motors"), HttpStatusCode.OK);
             int shopId = (int)(await Get("api/shopdetails"))["shopId"];
 
-            var updated = await Call(HttpMethod.Put, "api/shopdetails/" + shopId, Shop(" Fast Motors "), HttpStatusCode.OK);
+            var updated = await Call(HttpMethod.Put, "api/shopdetails/" + shopId, Shop(" Fast Motors ", "changed"), HttpStatusCode.OK);
             Assert.Equal("Shop details updated successfully.", (string)updated["message"]);
             Assert.Equal("Fast Motors", (string)(await Get("api/shopdetails"))["shopName"]);
+            Assert.NotEqual("changed", (string)Execute("SELECT Password FROM ShopDetails"));
+            await Call(HttpMethod.Post, "api/home/login", new { LoginId = "owner", Password = "changed" }, HttpStatusCode.OK);
 
             await Call(HttpMethod.Put, "api/shopdetails/" + (shopId + 1), Shop("Other"), HttpStatusCode.NotFound);
             var blank = await Call(HttpMethod.Put, "api/shopdetails/" + shopId, Shop(""), HttpStatusCode.BadRequest);
