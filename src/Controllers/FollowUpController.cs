@@ -17,11 +17,9 @@ namespace Vech_API.Controllers
         public FollowUpController()
         {
             _context = new ApplicationDbContext();
-            IFollowUpService followUpService =
+            _followUpService =
                 new FollowUpService(
                     new FollowUpRepository(_context));
-
-            _followUpService = followUpService;
         }
 
         [HttpGet]

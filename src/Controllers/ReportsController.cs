@@ -15,12 +15,11 @@ namespace Vech_API.Controllers
 
         public ReportsController()
         {
-            ApplicationDbContext context = new ApplicationDbContext();
-            _context = context;
+            _context = new ApplicationDbContext();
             _jobCardService = new JobCardService(
-                new JobCardRepository(context),
-                new CustomerService(new CustomerRepository(context)),
-                new ItemService(new ItemRepository(context)));
+                new JobCardRepository(_context),
+                new CustomerService(new CustomerRepository(_context)),
+                new ItemService(new ItemRepository(_context)));
         }
 
         [HttpGet]
