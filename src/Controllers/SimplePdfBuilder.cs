@@ -336,12 +336,12 @@ namespace Vech_API.Controllers
             objects.Add("3 0 obj << /Type /Page /Parent 2 0 R /MediaBox [0 0 " + Number(PageWidth) + " " + Number(PageHeight) + "] /Resources << /Font << /F1 4 0 R /F2 5 0 R >> >> /Contents 6 0 R >> endobj\n");
             objects.Add("4 0 obj << /Type /Font /Subtype /Type1 /BaseFont /Helvetica /Encoding /WinAnsiEncoding >> endobj\n");
             objects.Add("5 0 obj << /Type /Font /Subtype /Type1 /BaseFont /Helvetica-Bold /Encoding /WinAnsiEncoding >> endobj\n");
-            objects.Add("6 0 obj << /Length " + PdfEncoding.GetByteCount(stream).ToString() + " >> stream\n" + stream + "\nendstream endobj\n");
+            objects.Add("6 0 obj << /Length " + PdfEncoding.GetByteCount(stream) + " >> stream\n" + stream + "\nendstream endobj\n");
             for (int i = 1; i < pages.Count; i++)
             {
                 string pageStream = pages[i].ToString();
                 objects.Add((5 + 2 * i) + " 0 obj << /Type /Page /Parent 2 0 R /MediaBox [0 0 " + Number(PageWidth) + " " + Number(PageHeight) + "] /Resources << /Font << /F1 4 0 R /F2 5 0 R >> >> /Contents " + (6 + 2 * i) + " 0 R >> endobj\n");
-                objects.Add((6 + 2 * i) + " 0 obj << /Length " + PdfEncoding.GetByteCount(pageStream).ToString() + " >> stream\n" + pageStream + "\nendstream endobj\n");
+                objects.Add((6 + 2 * i) + " 0 obj << /Length " + PdfEncoding.GetByteCount(pageStream) + " >> stream\n" + pageStream + "\nendstream endobj\n");
             }
 
             StringBuilder pdf = new StringBuilder();
