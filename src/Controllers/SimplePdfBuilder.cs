@@ -112,12 +112,7 @@ namespace Vech_API.Controllers
             {
                 if (y < 145)
                 {
-                    pdf.Line(Left, y + 8, Right, y + 8);
-                    foreach (double x in new double[] { Left, 320, 370, 455, Right })
-                    {
-                        pdf.Line(x, y + 8, x, y + 8 + 22 * (rows + 1));
-                    }
-
+                    DrawInvoiceTableBottom(pdf, y, rows);
                     pdf.NewPage();
                     y = 795;
                     DrawInvoiceTableHeader(pdf, y);
@@ -134,12 +129,7 @@ namespace Vech_API.Controllers
                 rows++;
             }
 
-            pdf.Line(Left, y + 8, Right, y + 8);
-            pdf.Line(Left, y + 8, Left, y + 8 + 22 * (rows + 1));
-            pdf.Line(320, y + 8, 320, y + 8 + 22 * (rows + 1));
-            pdf.Line(370, y + 8, 370, y + 8 + 22 * (rows + 1));
-            pdf.Line(455, y + 8, 455, y + 8 + 22 * (rows + 1));
-            pdf.Line(Right, y + 8, Right, y + 8 + 22 * (rows + 1));
+            DrawInvoiceTableBottom(pdf, y, rows);
             y -= 8;
 
             DrawAmountRow(pdf, ref y, "Total Amount", jobCard.TotalAmount);
@@ -188,6 +178,20 @@ namespace Vech_API.Controllers
             pdf.CenterInRange("Qty", 320, 370, y, 10, true);
             pdf.CenterInRange("Rate", 370, 455, y, 10, true);
             pdf.CenterInRange("Amount", 455, Right, y, 10, true);
+        }
+
+        /// <summary>
+        /// Closes the table under its last row and draws the column borders up through the header
+        /// over the rows drawn on this page.
+        /// </summary>
+        private static void DrawInvoiceTableBottom(PdfCanvas pdf, double y, int rows)
+        {
+            pdf.Line(Left, y + 8, Right, y + 8);
+            pdf.Line(Left, y + 8, Left, y + 8 + 22 * (rows + 1));
+            pdf.Line(320, y + 8, 320, y + 8 + 22 * (rows + 1));
+            pdf.Line(370, y + 8, 370, y + 8 + 22 * (rows + 1));
+            pdf.Line(455, y + 8, 455, y + 8 + 22 * (rows + 1));
+            pdf.Line(Right, y + 8, Right, y + 8 + 22 * (rows + 1));
         }
 
         private static void DrawAmountRow(PdfCanvas pdf, ref double y, string label, decimal amount)
@@ -333,15 +337,14 @@ namespace Vech_API.Controllers
             List<string> objects = new List<string>();
             objects.Add("1 0 obj << /Type /Catalog /Pages 2 0 R >> endobj\n");
             objects.Add("2 0 obj << /Type /Pages /Kids [3 0 R" + string.Concat(Enumerable.Range(1, pages.Count - 1).Select(i => " " + (5 + 2 * i) + " 0 R")) + "] /Count " + pages.Count + " >> endobj\n");
-            objects.Add("3 0 obj << /Type /Page /Parent 2 0 R /MediaBox [0 0 " + Number(PageWidth) + " " + Number(PageHeight) + "] /Resources << /Font << /F1 4 0 R /F2 5 0 R >> >> /Contents 6 0 R >> endobj\n");
+            objects.Add(PageObject(3, 6));
             objects.Add("4 0 obj << /Type /Font /Subtype /Type1 /BaseFont /Helvetica /Encoding /WinAnsiEncoding >> endobj\n");
             objects.Add("5 0 obj << /Type /Font /Subtype /Type1 /BaseFont /Helvetica-Bold /Encoding /WinAnsiEncoding >> endobj\n");
-            objects.Add("6 0 obj << /Length " + PdfEncoding.GetByteCount(stream) + " >> stream\n" + stream + "\nendstream endobj\n");
+            objects.Add(StreamObject(6, stream));
             for (int i = 1; i < pages.Count; i++)
             {
-                string pageStream = pages[i].ToString();
-                objects.Add((5 + 2 * i) + " 0 obj << /Type /Page /Parent 2 0 R /MediaBox [0 0 " + Number(PageWidth) + " " + Number(PageHeight) + "] /Resources << /Font << /F1 4 0 R /F2 5 0 R >> >> /Contents " + (6 + 2 * i) + " 0 R >> endobj\n");
-                objects.Add((6 + 2 * i) + " 0 obj << /Length " + PdfEncoding.GetByteCount(pageStream) + " >> stream\n" + pageStream + "\nendstream endobj\n");
+                objects.Add(PageObject(5 + 2 * i, 6 + 2 * i));
+                objects.Add(StreamObject(6 + 2 * i, pages[i].ToString()));
             }
 
             StringBuilder pdf = new StringBuilder();
@@ -362,6 +365,16 @@ namespace Vech_API.Controllers
             pdf.Append("trailer << /Size " + (objects.Count + 1) + " /Root 1 0 R >>\nstartxref\n")
                 .Append(xref).Append("\n%%EOF");
             return PdfEncoding.GetBytes(pdf.ToString());
+        }
+
+        private static string PageObject(int number, int contentNumber)
+        {
+            return number + " 0 obj << /Type /Page /Parent 2 0 R /MediaBox [0 0 " + Number(PageWidth) + " " + Number(PageHeight) + "] /Resources << /Font << /F1 4 0 R /F2 5 0 R >> >> /Contents " + contentNumber + " 0 R >> endobj\n";
+        }
+
+        private static string StreamObject(int number, string stream)
+        {
+            return number + " 0 obj << /Length " + PdfEncoding.GetByteCount(stream) + " >> stream\n" + stream + "\nendstream endobj\n";
         }
 
         private static string Escape(string value)
