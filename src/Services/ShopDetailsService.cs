@@ -71,7 +71,8 @@ namespace Vech_API.Services
             existing.GSTNo = model.GSTNo;
             existing.UPIId = model.UPIId;
             existing.LoginId = model.LoginId;
-            existing.Password = PasswordHasher.Hash(model.Password);
+            if (model.Password != existing.Password)
+                existing.Password = PasswordHasher.Hash(model.Password);
             existing.UpdatedDate = DateTime.Now;
             existing.RowStatus = 1;
             _shopDetailsRepository.Update(existing);

@@ -52,8 +52,9 @@ namespace Vech_API.Services
                 return false;
             }
 
-            model.Password = PasswordHasher.Hash(model.Password);
             var existing = _shopRepository.GetActiveShop();
+            if (existing == null || model.Password != existing.Password)
+                model.Password = PasswordHasher.Hash(model.Password);
 
             if (existing == null)
             {

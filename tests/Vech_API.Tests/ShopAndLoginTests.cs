@@ -84,5 +84,17 @@ namespace Vech_API.Tests
             var blank = await Call(HttpMethod.Put, "api/shopdetails/" + shopId, Shop(""), HttpStatusCode.BadRequest);
             Assert.Equal("Shop Name is required.", (string)blank["message"]);
         }
+
+        [Fact]
+        public async Task PutOfTheRecordGetGaveKeepsThePassword()
+        {
+            await Call(HttpMethod.Post, "api/shopdetails", Shop("Speed Motors"), HttpStatusCode.OK);
+            var shop = await Get("api/shopdetails");
+            shop["shopName"] = "Speed Motors II";
+
+            await Call(HttpMethod.Put, "api/shopdetails/" + (int)shop["shopId"], shop, HttpStatusCode.OK);
+            var login = await Call(HttpMethod.Post, "api/home/login", new { LoginId = "owner", Password = "secret" }, HttpStatusCode.OK);
+            Assert.Equal("Speed Motors II", (string)login["data"]["shopName"]);
+        }
     }
 }
